@@ -1,0 +1,159 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Reflection;
+using System.ComponentModel;
+
+namespace FenteLio
+{
+    public class CollectionHelper
+    {
+        /// <summary>
+        /// Convert list to datatable
+        /// </summary>
+        public DataTable ConvertTo<T>(List<T> list)
+        {
+            DataTable table = CreateTable<T>();
+            Type entityType = typeof(T);
+            PropertyDescriptorCollection properties = TypeDescriptor.GetProperties(entityType);
+
+            foreach (T item in list)
+            {
+                DataRow row = table.NewRow();
+
+                foreach (PropertyDescriptor prop in properties)
+                {
+                    // A null property value is assigned as is; a DataRow stores it as DBNull.
+                    row[prop.Name] = prop.GetValue(item);
+                }
+
+                table.Rows.Add(row);
+            }
+
+            return table;
+        }
+
+
+        public List<T> ConvertTo<T>(List<DataRow> rows)
+        {
+            // A null row list gives null, not an empty list.
+            List<T> list = null;
+
+            if (rows != null)
+            {
+                list = new List<T>();
+
+                T obj;
+                foreach (DataRow row in rows)
+                {
+                    obj = CreateItem<T>(row);
+                    list.Add(obj);
+                }
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// Conversion Datatable en type Entité
+        /// </summary>
+        public T ConvertDataTableToEntity<T>(DataTable table)
+        {
+            // An empty or null table gives a new default T instead of null, so T needs a public
+            // parameterless constructor. Only the first row is mapped.
+            if (table == null || table.Rows.Count == 0)
+                return (T)Activator.CreateInstance(typeof(T));
+
+            List<DataRow> rows = new List<DataRow>();
+
+            foreach (DataRow row in table.Rows)
+            {
+                rows.Add(row);
+            }
+
+            return this.ConvertTo<T>(rows).FirstOrDefault();
+        }
+
+        public List<T> ConvertDataTableToEntityList<T>(DataTable table)
+        {
+            // An empty or null table gives an empty list, never null.
+            if (table == null || table.Rows.Count == 0)
+                return (List<T>)Activator.CreateInstance(typeof(List<T>));
+
+            List<DataRow> rows = new List<DataRow>();
+
+            foreach (DataRow row in table.Rows)
+                rows.Add(row);
+
+            return this.ConvertTo<T>(rows);
+        }
+
+        /// <summary>
+        /// Return a list of object from T, filled with all from datatable
+        /// </summary>
+        public List<T> ConvertTo<T>(DataTable table)
+        {
+            // Unlike ConvertDataTableToEntityList, a null table here returns null.
+            if (table == null) return null;
+
+            List<DataRow> rows = new List<DataRow>();
+
+            foreach (DataRow row in table.Rows)
+            {
+                rows.Add(row);
+            }
+
+            return this.ConvertTo<T>(rows);
+        }
+
+        public T CreateItem<T>(DataRow row)
+        {
+            T obj = default(T);
+            if (row != null)
+            {
+                obj = Activator.CreateInstance<T>();
+
+                foreach (DataColumn column in row.Table.Columns)
+                {
+                    // Every column must match a public property name exactly (case-sensitive). If
+                    // none matches, prop is null and a non-null value throws.
+                    PropertyInfo prop = obj.GetType().GetProperty(column.ColumnName);
+                    try
+                    {
+                        object value = row[column.ColumnName];
+                        // DBNull columns are skipped, so the property keeps its default value.
+                        if (value != System.DBNull.Value)
+                        {
+                            TypeHelper typeHelper = new TypeHelper();
+                            object returnValue = typeHelper.ChangeType(value, prop.PropertyType);
+                            prop.SetValue(obj, returnValue, null);
+                        }
+                    }
+                    catch { throw; }
+                }
+            }
+            return obj;
+        }
+
+
+        /// <summary>
+        /// Création d'une table en fonction de l'objet passé
+        /// </summary>
+        public DataTable CreateTable<T>()
+        {
+            Type entityType = typeof(T);
+            DataTable table = new DataTable(entityType.Name);
+            PropertyDescriptorCollection properties = TypeDescriptor.GetProperties(entityType);
+
+            foreach (PropertyDescriptor prop in properties)
+            {
+                // Nullable property types would make Columns.Add throw, because DataTable does not
+                // accept Nullable<T> as a column type.
+                table.Columns.Add(prop.Name, prop.PropertyType);
+            }
+
+            return table;
+        }
+
+    }
+}

@@ -1,0 +1,11 @@
+using System.Drawing.Text;
+
+namespace FenteLio
+{
+    /// <summary>
+    /// This class has no members.
+    /// </summary>
+    public class FontHelper
+    {
+    }
+}
