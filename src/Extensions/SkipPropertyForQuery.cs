@@ -3,7 +3,8 @@ using System;
 namespace FenteLio.Extensions
 {
 	/// <summary>
-	/// Marker attribute; its presence is all that GetFilteredProperties looks at.
+	/// Marker attribute; GetFilteredProperties leaves out every property that carries it, as well as
+	/// Version and SerializedEntityToSync.
 	/// </summary>
 	public class SkipPropertyForQuery : Attribute {}
 }
