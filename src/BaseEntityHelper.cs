@@ -27,8 +27,8 @@ namespace FenteLio
         /// </summary>
         public void SetBaseEntityValues<T>(T entity, OperationTypeEnum operation, Guid userId, string platform)
         {
-            // Any failure, such as a missing value, a null or a type mismatch, is swallowed, and
-            // the properties set before it keep their new values.
+            // A failure, such as a type mismatch, is passed on to the caller; the properties set
+            // before it keep their new values.
             try
             {
                 foreach (PropertyInfo pi in typeof(T).GetProperties())
@@ -46,14 +46,13 @@ namespace FenteLio
                         }
                         else if (pi.Name.Equals("CreatedBy"))
                         {
-                            // The creator is only filled while it is still Guid.Empty. A null
-                            // value throws and ends the stamping silently.
-                            if (new Guid(pi.GetValue(entity, null).ToString()).Equals(Guid.Empty))
+                            // The creator is only filled while it is still null or Guid.Empty.
+                            if (pi.GetValue(entity, null) == null || new Guid(pi.GetValue(entity, null).ToString()).Equals(Guid.Empty))
                                 pi.SetValue(entity, userId, null);
                         }
                         else if (pi.Name.Equals("CreationPlatform"))
                         {
-                            if (pi.GetValue(entity, null).ToString().Equals(string.Empty))
+                            if (Convert.ToString(pi.GetValue(entity, null)).Equals(string.Empty))
                                 pi.SetValue(entity, platform, null);
                         }
 
@@ -154,7 +153,7 @@ namespace FenteLio
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
     }

@@ -24,8 +24,8 @@ namespace FenteLio
 
                 foreach (PropertyDescriptor prop in properties)
                 {
-                    // A null property value is assigned as is; a DataRow stores it as DBNull.
-                    row[prop.Name] = prop.GetValue(item);
+                    // A null property value is stored as DBNull.
+                    row[prop.Name] = prop.GetValue(item) ?? DBNull.Value;
                 }
 
                 table.Rows.Add(row);
@@ -115,14 +115,14 @@ namespace FenteLio
 
                 foreach (DataColumn column in row.Table.Columns)
                 {
-                    // Every column must match a public property name exactly (case-sensitive). If
-                    // none matches, prop is null and a non-null value throws.
+                    // A column maps to the public property of the same name (case-sensitive); a
+                    // column without one is skipped.
                     PropertyInfo prop = obj.GetType().GetProperty(column.ColumnName);
                     try
                     {
                         object value = row[column.ColumnName];
                         // DBNull columns are skipped, so the property keeps its default value.
-                        if (value != System.DBNull.Value)
+                        if (prop != null && value != System.DBNull.Value)
                         {
                             TypeHelper typeHelper = new TypeHelper();
                             object returnValue = typeHelper.ChangeType(value, prop.PropertyType);
@@ -147,9 +147,9 @@ namespace FenteLio
 
             foreach (PropertyDescriptor prop in properties)
             {
-                // Nullable property types would make Columns.Add throw, because DataTable does not
-                // accept Nullable<T> as a column type.
-                table.Columns.Add(prop.Name, prop.PropertyType);
+                // DataTable does not accept Nullable<T> as a column type, so such a property gets a
+                // column of T.
+                table.Columns.Add(prop.Name, Nullable.GetUnderlyingType(prop.PropertyType) ?? prop.PropertyType);
             }
 
             return table;

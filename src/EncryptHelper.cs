@@ -12,9 +12,7 @@ namespace FenteLio
         public string CalculateMD5Hash(string input)
         {
             MD5 md5 = System.Security.Cryptography.MD5.Create();
-            // ASCII encoding turns every non-ASCII character into "?", so different accented
-            // inputs can give the same hash.
-            byte[] inputBytes = System.Text.Encoding.ASCII.GetBytes(input);
+            byte[] inputBytes = System.Text.Encoding.UTF8.GetBytes(input);
             byte[] hash = md5.ComputeHash(inputBytes);
 
             StringBuilder sb = new StringBuilder();

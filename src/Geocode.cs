@@ -139,8 +139,11 @@ namespace FenteLio
                         request.Method = "GET";
                         response = request.GetResponse();
                         // Image.FromStream requires the stream to stay open for the life of the
-                        // image, and the response is closed just after this.
-                        _return = Image.FromStream(response.GetResponseStream());
+                        // image, and the response is closed just after this, so the image reads a
+                        // copy in memory.
+                        MemoryStream stream = new MemoryStream();
+                        response.GetResponseStream().CopyTo(stream);
+                        _return = Image.FromStream(stream);
                     }
                     catch (Exception ex)
                     {

@@ -58,7 +58,8 @@ namespace FenteLio
         }
 
         /// <summary>
-        /// Unlike the insert, every public property is set, null or not, and none are skipped.
+        /// Unlike the insert, every public property is set, null or not; as in FillParameters,
+        /// only Sync leaves out Version and SerializedEntityToSync.
         /// </summary>
         public string CreateUpdateQueryStringForEntity<T>(T entity, string keyColumn)
         {
@@ -66,7 +67,11 @@ namespace FenteLio
             var queryStringForEntity = "UPDATE " + type.Name.ToString() + " SET ";
             foreach (var propertyInfo in type.GetProperties())
             {
-                queryStringForEntity = queryStringForEntity + propertyInfo.Name + " = @" + propertyInfo.Name + ",";
+                if (!(propertyInfo.Name.Equals("Version") || propertyInfo.Name.Equals("SerializedEntityToSync")) ||
+                      !type.Name.Equals("Sync"))
+                {
+                    queryStringForEntity = queryStringForEntity + propertyInfo.Name + " = @" + propertyInfo.Name + ",";
+                }
             }
             queryStringForEntity = queryStringForEntity.TrimEnd(',');
             queryStringForEntity = queryStringForEntity + " WHERE " + keyColumn + "= @" + keyColumn + ";";

@@ -13,7 +13,7 @@ namespace FenteLio
         /// <summary>
         /// One column per public instance property of T, not of the runtime type, in GetProperties
         /// order, with each row's values in that same order. An empty list gives columns but no
-        /// rows. DataColumn rejects Nullable&lt;&gt; types, so such a property throws here.
+        /// rows. DataColumn rejects Nullable&lt;T&gt; types, so such a property gets a column of T.
         /// </summary>
         public DataTable IEnumerableToDataTable<T>(List<T> items)
         {
@@ -23,7 +23,7 @@ namespace FenteLio
             var props = typeof(T).GetProperties(BindingFlags.Public | BindingFlags.Instance);
             foreach (var prop in props)
             {
-                dataTable.Columns.Add(prop.Name, prop.PropertyType);
+                dataTable.Columns.Add(prop.Name, System.Nullable.GetUnderlyingType(prop.PropertyType) ?? prop.PropertyType);
             }
             foreach (var item in items)
             {

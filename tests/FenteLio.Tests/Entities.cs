@@ -27,6 +27,18 @@ namespace FenteLio.Tests
         public string Name { get; set; }
         public int Age { get; set; }
         public long Version { get; set; }
+        public int? Rank { get; set; }
+    }
+
+    /// <summary>
+    /// An entity whose creator may be null and whose modification date is a DateTime, not the
+    /// tick count that BaseEntityHelper writes.
+    /// </summary>
+    public class LooselyTypedEntity
+    {
+        public Guid? CreatedBy { get; set; }
+        public string CreationPlatform { get; set; }
+        public DateTime ModificationDate { get; set; }
     }
 
     /// <summary>

@@ -60,6 +60,12 @@ namespace FenteLio.Tests
             // An update restores a deleted record.
             helper.SetBaseEntityValues(entity, BaseEntityHelper.OperationTypeEnum.Update, editor, "app");
             Assert.Equal((false, Guid.Empty, DateTime.MinValue.Ticks), (entity.IsDeleted, entity.DeletedBy, entity.DeletionDate));
+
+            // A null creator and platform are filled; a field of another type stops the stamping aloud.
+            LooselyTypedEntity loose = new LooselyTypedEntity();
+            Assert.Throws<ArgumentException>(() =>
+                helper.SetBaseEntityValues(loose, BaseEntityHelper.OperationTypeEnum.Insert, creator, "web"));
+            Assert.Equal((creator, "web"), (loose.CreatedBy, loose.CreationPlatform));
         }
 
         [Fact]
@@ -104,18 +110,19 @@ namespace FenteLio.Tests
         {
             List<Person> people = new List<Person>
             {
-                new Person { Id = Guid.NewGuid(), Name = "Ana", Age = 30 },
+                new Person { Id = Guid.NewGuid(), Name = "Ana", Age = 30, Rank = 1 },
                 new Person { Id = Guid.NewGuid(), Name = null, Age = 40 }
             };
 
             foreach (DataTable table in new[] { new CollectionHelper().ConvertTo(people), new SqlTypeHelper().IEnumerableToDataTable(people) })
             {
                 Assert.Equal("Person", table.TableName);
-                Assert.Equal(new[] { "Id", "Name", "Age", "Version" }, table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+                Assert.Equal(new[] { "Id", "Name", "Age", "Version", "Rank" }, table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
                 Assert.Equal(typeof(Guid), table.Columns["Id"].DataType);
+                Assert.Equal(typeof(int), table.Columns["Rank"].DataType);
                 Assert.Equal(2, table.Rows.Count);
                 Assert.Equal("Ana", table.Rows[0]["Name"]);
-                Assert.Equal(DBNull.Value, table.Rows[1]["Name"]);
+                Assert.Equal((DBNull.Value, DBNull.Value), (table.Rows[1]["Name"], table.Rows[1]["Rank"]));
                 Assert.Equal(40, table.Rows[1]["Age"]);
             }
             Assert.Empty(new CollectionHelper().CreateTable<Person>().Rows);
@@ -130,8 +137,10 @@ namespace FenteLio.Tests
             table.Columns.Add("Id", typeof(string));
             table.Columns.Add("Name", typeof(string));
             table.Columns.Add("Age", typeof(long));
-            table.Rows.Add(first.ToString(), "Ana", 30L);
-            table.Rows.Add(Guid.NewGuid().ToString(), DBNull.Value, 40L);
+            // A column without a property of its name is passed over.
+            table.Columns.Add("Extra", typeof(string));
+            table.Rows.Add(first.ToString(), "Ana", 30L, "x");
+            table.Rows.Add(Guid.NewGuid().ToString(), DBNull.Value, 40L, "y");
 
             List<Person> people = helper.ConvertTo<Person>(table);
             Assert.Equal((first, "Ana", 30), (people[0].Id, people[0].Name, people[0].Age));

@@ -67,7 +67,7 @@ namespace FenteLio.Tests
             using (SQLiteConnection connection = new SQLiteConnection("Data Source=:memory:"))
             {
                 connection.Open();
-                new SQLiteCommand("CREATE TABLE Person (Id text, Name text, Age integer, Version integer);" +
+                new SQLiteCommand("CREATE TABLE Person (Id text, Name text, Age integer, Version integer, Rank integer);" +
                     "CREATE TABLE Sync (Id text, Name text);", connection).ExecuteNonQuery();
                 Person person = new Person { Id = Guid.NewGuid(), Name = "O'Brien", Age = 40, Version = 1 };
 
@@ -85,11 +85,12 @@ namespace FenteLio.Tests
                 Assert.Equal(1, Run(connection, helper.CreateDeleteQueryStringForEntity(person, "Id"), person));
                 Assert.Equal(0L, new SQLiteCommand("SELECT COUNT(*) FROM Person", connection).ExecuteScalar());
 
-                // Sync has no Version nor SerializedEntityToSync column: both stay out of the insert
-                // and of its parameters.
+                // Sync has no Version nor SerializedEntityToSync column: both stay out of the insert,
+                // the update and their parameters.
                 Sync sync = new Sync { Id = Guid.NewGuid(), Name = "s", Version = 2, SerializedEntityToSync = "{}" };
                 Assert.Equal("INSERT INTO Sync (Id,Name) VALUES (@Id,@Name);", helper.CreateInsertQueryStringForEntity(sync));
                 Assert.Equal(1, Run(connection, helper.CreateInsertQueryStringForEntity(sync), sync));
+                Assert.Equal(1, Run(connection, helper.CreateUpdateQueryStringForEntity(sync, "Id"), sync));
                 SQLiteCommand syncParameters = new SQLiteCommand();
                 helper.FillParameters(sync, syncParameters);
                 Assert.Equal(new[] { "@Id", "@Name" }, syncParameters.Parameters.Cast<SQLiteParameter>().Select(p => p.ParameterName));
