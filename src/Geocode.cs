@@ -23,7 +23,7 @@ namespace FenteLio
 
             if (searchkey.Length > 0)
             {
-                string Jason_data;
+                string jsonData;
                 // Geocode calls are serialized per instance; separate Geocode instances do not
                 // block each other.
                 lock (mGeocodeLock)
@@ -32,14 +32,14 @@ namespace FenteLio
                     {
                         // The key is URL-escaped. Results are biased toward Switzerland and
                         // returned in French.
-                        Jason_data = Read("http://maps.googleapis.com/maps/api/geocode/json?address=" + Uri.EscapeDataString(searchkey) + "&sensor=true&region=ch&language=fr");
+                        jsonData = Read("http://maps.googleapis.com/maps/api/geocode/json?address=" + Uri.EscapeDataString(searchkey) + "&sensor=true&region=ch&language=fr");
                         // Read returns null on failure, so .Length throws here and the catch turns
                         // it into the empty response.
-                        if (Jason_data.Length > 0)
+                        if (jsonData.Length > 0)
                         {
                             // JSonParse can return null on valid JSON with nothing in it, in which
                             // case Search returns null.
-                            _return = GeocodeResponse.JSonParse(UTF8Encoding.UTF8.GetBytes(Jason_data));
+                            _return = GeocodeResponse.JSonParse(UTF8Encoding.UTF8.GetBytes(jsonData));
                         }
 
                     }

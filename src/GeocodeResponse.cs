@@ -321,11 +321,11 @@ namespace FenteLio
         /// Field names must match the JSON keys exactly, because the serializer maps public fields
         /// by name. A null input returns null.
         /// </summary>
-        internal static GeocodeResponse JSonParse(byte[] jsonstring)
+        internal static GeocodeResponse JSonParse(byte[] jsonBytes)
         {     
-            if (jsonstring != null)
+            if (jsonBytes != null)
             {
-                using (MemoryStream ms = new MemoryStream(jsonstring))
+                using (MemoryStream ms = new MemoryStream(jsonBytes))
                 {
                     // Deserialize the JSON data
                     DataContractJsonSerializer jsonSer = new DataContractJsonSerializer(typeof(GeocodeResponse));
@@ -336,10 +336,9 @@ namespace FenteLio
         }
 
         /// <summary>
-        /// Despite its name, this downloads the URI and parses the body as JSON. Any error returns
-        /// null.
+        /// Downloads the URI and parses the body as JSON. Any error returns null.
         /// </summary>
-        internal static GeocodeResponse XmlParse(string uri)
+        internal static GeocodeResponse JSonParseFromUri(string uri)
         {
             string _return = null;
             WebResponse response = null;
@@ -352,12 +351,12 @@ namespace FenteLio
                 reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
                 _return = reader.ReadToEnd();
 
-                byte[] jsonstring = UTF8Encoding.UTF8.GetBytes(_return);
+                byte[] jsonBytes = UTF8Encoding.UTF8.GetBytes(_return);
                 // GetBytes never returns null here; a null body has already thrown and been
                 // caught, which gives null.
-                if (jsonstring != null)
+                if (jsonBytes != null)
                 {
-                    using (MemoryStream ms = new MemoryStream(jsonstring))
+                    using (MemoryStream ms = new MemoryStream(jsonBytes))
                     {
                         // Deserialize the JSON data
                         DataContractJsonSerializer jsonSer = new DataContractJsonSerializer(typeof(GeocodeResponse));

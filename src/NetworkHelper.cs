@@ -42,15 +42,15 @@ namespace FenteLio
         public string FetchMacId()
         {
             NetworkInterface[] nics = NetworkInterface.GetAllNetworkInterfaces();
-            string processorId = string.Empty;
+            string macId = string.Empty;
             foreach (NetworkInterface adapter in nics)
             {
-                if (processorId == string.Empty)
+                if (macId == string.Empty)
                 {
-                    processorId = adapter.GetPhysicalAddress().ToString();
+                    macId = adapter.GetPhysicalAddress().ToString();
                 }
             }
-            return processorId;
+            return macId;
         }
         
     }

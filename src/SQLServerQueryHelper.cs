@@ -119,16 +119,16 @@ namespace FenteLio
 
         public string GuidArrayToInQueryString(List<string> idList, string keyColumn)
         {
-            var stringBuilder = keyColumn + " IN (";
+            var inClause = keyColumn + " IN (";
             foreach (var id in idList)
             {
                 // Same inlined-literal form as in SQLiteQueryHelper; an empty list gives "Id IN
                 // ()".
-                stringBuilder = stringBuilder + "'" + id.Replace("'", "''") + "',";
+                inClause = inClause + "'" + id.Replace("'", "''") + "',";
             }
-            stringBuilder = stringBuilder.TrimEnd(',');
-            stringBuilder += ")";
-            return stringBuilder;
+            inClause = inClause.TrimEnd(',');
+            inClause += ")";
+            return inClause;
         }
     }
 }

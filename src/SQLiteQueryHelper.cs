@@ -111,14 +111,14 @@ namespace FenteLio
         /// </summary>
         public string GuidArrayToInQueryString(List<string> idList, string keyColumn)
         {
-            var stringBuilder = keyColumn + " IN (";
+            var inClause = keyColumn + " IN (";
             foreach (var id in idList)
             {
-                stringBuilder = stringBuilder + "'" + EscapeSingleQuotes(id) + "',";
+                inClause = inClause + "'" + EscapeSingleQuotes(id) + "',";
             }
-            stringBuilder = stringBuilder.TrimEnd(',');
-            stringBuilder += ")";
-            return stringBuilder;
+            inClause = inClause.TrimEnd(',');
+            inClause += ")";
+            return inClause;
         }
 
         /// <summary>
