@@ -39,7 +39,7 @@ namespace FenteLio
             // sign. With roundcts 20 (5-cent steps), 12.34 → floor(0.5 + 246.8) = 247 → 247 / 5 =
             // 12.35. A zero value or roundcts ≤ 0 is returned unchanged.
             if (roundcts > 0 && value != 0)
-                return Math.Round(Convert.ToDecimal(Math.Floor(0.5M * Math.Sign(Math.Abs(value)) + Math.Abs(value) * 100 / roundcts)) / Convert.ToDecimal(100M / roundcts), 2) * Math.Sign(value);
+                return Math.Round(Math.Floor(0.5M * Math.Sign(Math.Abs(value)) + Math.Abs(value) * 100 / roundcts) / (100M / roundcts), 2) * Math.Sign(value);
 
             return value;
         }

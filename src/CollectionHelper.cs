@@ -78,7 +78,7 @@ namespace FenteLio
         {
             // An empty or null table gives an empty list, never null.
             if (table == null || table.Rows.Count == 0)
-                return (List<T>)Activator.CreateInstance(typeof(List<T>));
+                return new List<T>();
 
             List<DataRow> rows = new List<DataRow>();
 

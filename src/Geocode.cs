@@ -132,7 +132,6 @@ namespace FenteLio
                 lock (mMapLock)
                 {
                     WebResponse response = null;
-                    StreamReader reader = null;
                     try
                     {
                         HttpWebRequest request = WebRequest.Create(url) as HttpWebRequest;
@@ -151,7 +150,6 @@ namespace FenteLio
                     }
                     finally
                     {
-                        if (reader != null) reader.Close();
                         if (response != null) response.Close();
                     }
                 }

@@ -544,7 +544,7 @@ namespace FenteLio
             /// <summary>
             /// A single space, so an unlabelled marker still writes "label: " into the URL.
             /// </summary>
-            private char mLabel = Convert.ToChar(" ");
+            private char mLabel = ' ';
             private MarkerColor mColor = MarkerColor.red;
 
             public bool Visible

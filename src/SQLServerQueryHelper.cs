@@ -42,7 +42,7 @@ namespace FenteLio
             }
             insertIntoPartOfQuery = insertIntoPartOfQuery.TrimEnd(',');
             queryParameterPart = queryParameterPart.TrimEnd(',');
-            var queryStringForEntity = "INSERT INTO [" + type.Name.ToString() + "] (" + insertIntoPartOfQuery + ") VALUES ("
+            var queryStringForEntity = "INSERT INTO [" + type.Name + "] (" + insertIntoPartOfQuery + ") VALUES ("
                 // Add all the parameters for the insert into clause
                 + queryParameterPart + ");";
             return queryStringForEntity;
@@ -51,7 +51,7 @@ namespace FenteLio
         public string CreateUpdateQueryStringForEntity<T>(T entity, string keyColumn)
         {
             var type = entity.GetType();
-            var queryStringForEntity = "UPDATE [" + type.Name.ToString() + "] SET ";
+            var queryStringForEntity = "UPDATE [" + type.Name + "] SET ";
             // Every filtered property is set, including the key and those holding null.
             foreach (var propertyInfo in type.GetFilteredProperties())
             {
@@ -65,7 +65,7 @@ namespace FenteLio
         public string CreateDeleteQueryStringForEntity<T>(T entity, string keyColumn)
         {
             var type = entity.GetType();
-            var queryStringForEntity = "DELETE FROM [" + type.Name.ToString() + "] ";
+            var queryStringForEntity = "DELETE FROM [" + type.Name + "] ";
             queryStringForEntity = queryStringForEntity + " WHERE [" + keyColumn + "]= @" + keyColumn + ";";
             return queryStringForEntity;
         }
@@ -73,7 +73,7 @@ namespace FenteLio
         public string CreateSaveQueryStringForEntity<T>(T entity, string keyColumn)
         {
             var type = entity.GetType();
-            var queryStringForEntity = "IF EXISTS (SELECT TOP 1 " + keyColumn + " FROM [" + type.Name.ToString() 
+            var queryStringForEntity = "IF EXISTS (SELECT TOP 1 " + keyColumn + " FROM [" + type.Name 
                 + "] WHERE " + keyColumn + " = @" + keyColumn + ") ";
             queryStringForEntity = queryStringForEntity + CreateUpdateQueryStringForEntity(entity, keyColumn).TrimEnd(';') + " ";
             queryStringForEntity = queryStringForEntity + "ELSE " + CreateInsertQueryStringForEntity(entity);

@@ -51,7 +51,7 @@ namespace FenteLio
             }
             insertIntoPartOfQuery = insertIntoPartOfQuery.TrimEnd(',');
             queryParameterPart = queryParameterPart.TrimEnd(',');
-            var queryStringForEntity = "INSERT INTO " + type.Name.ToString() + " (" + insertIntoPartOfQuery + ") VALUES ("
+            var queryStringForEntity = "INSERT INTO " + type.Name + " (" + insertIntoPartOfQuery + ") VALUES ("
                 // Add all the parameters for the insert into clause
                 + queryParameterPart + ");";
             return queryStringForEntity;
@@ -64,7 +64,7 @@ namespace FenteLio
         public string CreateUpdateQueryStringForEntity<T>(T entity, string keyColumn)
         {
             var type = entity.GetType();
-            var queryStringForEntity = "UPDATE " + type.Name.ToString() + " SET ";
+            var queryStringForEntity = "UPDATE " + type.Name + " SET ";
             foreach (var propertyInfo in type.GetProperties())
             {
                 if (!(propertyInfo.Name.Equals("Version") || propertyInfo.Name.Equals("SerializedEntityToSync")) ||
