@@ -35,8 +35,8 @@ namespace FenteLio
         /// </summary>
         public decimal RoundCts(decimal value, int roundcts)
         {
-            // Rounds the magnitude half up to the nearest 1/roundcts of a unit, then restores the
-            // sign. With roundcts 20 (5-cent steps), 12.34 → floor(0.5 + 246.8) = 247 → 247 / 5 =
+            // Rounds the magnitude half up to the nearest step of roundcts cents, then restores the
+            // sign. With roundcts 5 (5-cent steps), 12.34 → floor(0.5 + 246.8) = 247 → 247 / 20 =
             // 12.35. A zero value or roundcts ≤ 0 is returned unchanged.
             if (roundcts > 0 && value != 0)
                 return Math.Round(Math.Floor(0.5M * Math.Sign(Math.Abs(value)) + Math.Abs(value) * 100 / roundcts) / (100M / roundcts), 2) * Math.Sign(value);

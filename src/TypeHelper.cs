@@ -95,12 +95,12 @@ namespace FenteLio
         }
         #endregion
 
-                /// <summary>
-                /// Value types give their zero value (0, false, Guid.Empty); string gives an empty
-                /// string instead of null; any other reference type gets a new plain object, which
-                /// is not an instance of t.
-                /// </summary>
-                public object GetDefaultValue(Type t)
+        /// <summary>
+        /// Value types give their zero value (0, false, Guid.Empty); string gives an empty string
+        /// instead of null; any other reference type gets a new plain object, which is not an
+        /// instance of t.
+        /// </summary>
+        public object GetDefaultValue(Type t)
         {
             if (t.IsValueType)
             {
