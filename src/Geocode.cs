@@ -142,6 +142,7 @@ namespace FenteLio
                         // copy in memory.
                         MemoryStream stream = new MemoryStream();
                         response.GetResponseStream().CopyTo(stream);
+                        stream.Position = 0;
                         _return = Image.FromStream(stream);
                     }
                     catch (Exception ex)
